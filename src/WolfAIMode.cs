@@ -1,0 +1,7 @@
+public enum WolfAIMode
+{
+	Wander,
+	Alert,
+	Combat,
+	Sleep
+}
