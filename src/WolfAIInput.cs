@@ -211,6 +211,8 @@ public class WolfAIInput : MonoBehaviour
 				break;
 			}
 			agent.SetDestination(wanderRegion.RandomPointOnNavMesh());
+			yield return WaitTillPathCompleted ();
+			distance = agent.remainingDistance;
 		}
 	}
 
