@@ -73,7 +73,7 @@ static class Program
 		packSight.AddListener (packAI.OnEnterLOS);
 
 		var info = new TriggerEventInfo { target = player };
-		var wolves = new [] { (ai: leaderAI, sight: leaderSight, range: 12f), (ai: packAI, sight: packSight, range: 2f) };
+		var wolves = new [] { (ai: leaderAI, sight: leaderSight, range: 22f), (ai: packAI, sight: packSight, range: 2f) };
 		var seen = new bool[2];
 		var actionEnd = new float[2];
 		var shown = new string[2];
