@@ -29,8 +29,10 @@ public class Tests
 		var component = go.AddComponent<T> ();
 		var controller = go.GetComponent<WolfController> ();
 		// Animator parameters are named after the fields: mecanimHasTarget drives "HasTarget".
-		foreach (var field in controller == null ? new System.Reflection.FieldInfo[0] : typeof (WolfController).GetFields ()) {
-			field.SetValue (controller, field.Name.Substring (7));
+		if (controller != null) {
+			foreach (var field in typeof (WolfController).GetFields ()) {
+				field.SetValue (controller, field.Name.Substring (7));
+			}
 		}
 		set?.Invoke (component);
 		go.SetActive (true);
