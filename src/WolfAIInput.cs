@@ -258,7 +258,7 @@ public class WolfAIInput : MonoBehaviour
 
 	public void OnLeftAttack(TriggerEventInfo info)
 	{
-		if (canAttack && !controller.InAction ()) {
+		if (canAttack && !controller.InAction () && controller.HasTarget ()) {
 			StartCoroutine (AttackCD ());
 			controller.Attack (-0.5f);
 		}
@@ -266,7 +266,7 @@ public class WolfAIInput : MonoBehaviour
 
 	public void OnRightAttack(TriggerEventInfo info)
 	{
-		if (canAttack && !controller.InAction ()) {
+		if (canAttack && !controller.InAction () && controller.HasTarget ()) {
 			StartCoroutine (AttackCD ());
 			controller.Attack (0.5f);
 		}
@@ -274,7 +274,7 @@ public class WolfAIInput : MonoBehaviour
 
 	public void OnCenterAttack(TriggerEventInfo info)
 	{
-		if (canAttack && !controller.InAction ()) {
+		if (canAttack && !controller.InAction () && controller.HasTarget ()) {
 			StartCoroutine (AttackCD ());
 			controller.Attack (0.0f);
 		}

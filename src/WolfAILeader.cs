@@ -30,11 +30,11 @@ public class WolfAILeader : MonoBehaviour
 
 	private IEnumerator Howl(TriggerEventInfo info)
 	{
+		canHowl = false;
 		// BeginHowl ignores calls during an action, so wait for it to finish first.
 		while (controller.InAction ()) {
 			yield return null;
 		}
-		canHowl = false;
 		controller.BeginHowl ();
 		// Listeners receive the same sighting info that started the howl.
 		hearHowlTriggerEvent.Invoke (info);

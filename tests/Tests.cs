@@ -225,6 +225,9 @@ public class Tests
 		var unlocked = Wolf ();
 		unlocked.OnCenterAttack (info);
 		Assert.False (Flag (unlocked, "Attack"));
+		unlocked.OnEnterLOS (info);
+		unlocked.OnCenterAttack (info);
+		Assert.True (Flag (unlocked, "Attack"));
 		var ai = Wolf ();
 		ai.OnEnterLOS (info);
 		ai.OnCenterAttack (info);
