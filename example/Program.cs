@@ -96,7 +96,7 @@ static class Program
 						ai.OnExitLOS (info);
 					}
 				}
-				if (distance < 1 && controller.HasTarget () && !controller.InAction ()) {
+				if (distance < 1) {
 					ai.OnCenterAttack (info);
 				}
 				// As the animator would: an attack raises the in-action flag for 0.5 s and hits at its end.
